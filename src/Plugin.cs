@@ -48,7 +48,7 @@ namespace VibeGambling
             CardTitle = Config.Bind("Text", "Title", PluginName,
                 "Name shown for the card.");
 
-            Harmony.PatchAll(typeof(Patches));
+            Harmony.CreateClassProcessor(typeof(Patches)).Patch();
             Log.LogInfo(PluginName + " " + PluginVer + " loaded. Card: Delusions of Grandeur -> "
                 + CardTitle.Value + " (" + DebtPercent.Value + "% deadlines).");
         }
