@@ -42,6 +42,9 @@ public class PluginTests
         Assert.Contains(">1%<", RunModifierScript.DescriptionGet(Card));
         Assert.Equal(1, GameData.RunModifier_OwnedCount_Get(Card));
         Assert.Equal(1, GameData.RunModifier_UnlockedTimes_Get(Card));
+        GameData.OwnedCount[Card] = 3;
+        Assert.Equal(3, GameData.RunModifier_OwnedCount_Get(Card));
+        GameData.OwnedCount.Remove(Card);
         Assert.Equal("18", RunModifierScript.TitleGet(Other));
         Assert.Equal(0, GameData.RunModifier_OwnedCount_Get(Other));
         Assert.Equal(0, GameData.RunModifier_UnlockedTimes_Get(Other));
