@@ -106,7 +106,7 @@ namespace VibeGambling
                 }
                 else
                 {
-                    short_ = (baseAmount * percent + 99) / 100;
+                    short_ = baseAmount;
                     if (short_ < BigInteger.One) short_ = BigInteger.One;
                 }
                 // Assigned last, so an exception above leaves the game's own value in place.

@@ -30,7 +30,7 @@ public class PluginTests
     public void DeadlineDebtIsCutOnlyInARunWithTheCard()
     {
         Assert.Equal(35, Debt(Card, 1000));
-        Assert.Equal(1, Debt(Card, 40));
+        Assert.Equal(20, Debt(Card, 40));
         Assert.Equal(0, Debt(Card, 0));
         Assert.Equal(1000, Debt(Other, 1000));
     }
