@@ -93,24 +93,24 @@ namespace VibeGambling
                 int percent = Plugin.DebtPercent.Value;
                 BigInteger baseAmount = __result / 2;
                 BigInteger floor = StartingDeposit;
-                BigInteger short_;
+                BigInteger charge;
                 if (baseAmount > floor)
                 {
                     // Adding 99 before dividing by 100 rounds up. Example: result 1000 at 1% gives
                     // base 500, extra (470 + 99) / 100 = 5, so 35.
                     BigInteger extra = (baseAmount - floor) * percent + 99;
-                    short_ = extra / 100;
+                    charge = extra / 100;
                     // At least 1 above the floor is always charged once the base passes it.
-                    if (short_ < BigInteger.One) short_ = BigInteger.One;
-                    short_ = floor + short_;
+                    if (charge < BigInteger.One) charge = BigInteger.One;
+                    charge = floor + charge;
                 }
                 else
                 {
-                    short_ = baseAmount;
-                    if (short_ < BigInteger.One) short_ = BigInteger.One;
+                    charge = baseAmount;
+                    if (charge < BigInteger.One) charge = BigInteger.One;
                 }
                 // Assigned last, so an exception above leaves the game's own value in place.
-                __result = short_;
+                __result = charge;
             }
             catch (Exception e)
             {
